@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class DontDestroy : MonoBehaviour
+{
+
+    // Use this for initialization
+    private void Start()
+    {
+        // Keeps this object alive across scene loads.
+        DontDestroyOnLoad(gameObject);
+    }
+
+    // Update is called once per frame
+    private void Update()
+    {
+
+    }
+}
