@@ -1,4 +1,4 @@
-using IceMan;using UnityEngine;
+using static IceMan;using UnityEngine;
 
 public class IceManSmall : Unit {
     float attackTimer;

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts a scene through the example host with a fixed seed and keeps the log.</summary>
+public abstract class GameTest
+{
+    protected readonly List<string> log = new List<string>();
+
+    protected void Load(int scene, int seed = 3)
+    {
+        Debug.output = log.Add;
+        Game.Start(scene, seed);
+    }
+
+    protected static void Run(params string[] commands)
+    {
+        foreach (var c in commands) Game.Run(c);
+    }
+
+    protected static PlayerScript Player => Object.FindObjectOfType<PlayerScript>();
+    protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+    protected static T[] FindAll<T>() where T : Object => Object.FindObjectsOfType<T>();
+
+    /// <summary>Loads a dungeon stage and waits until it has generated and placed the player.</summary>
+    protected void LoadDungeon(int seed = 3)
+    {
+        Load(2, seed);
+        for (int i = 0; i < 40 && !(Find<DungeonGen>()?.levelLoaded ?? false); i++) Game.Wait(0.5f);
+        Assert.True(Find<DungeonGen>().levelLoaded);
+    }
+
+    protected void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("ERROR"));
+}
