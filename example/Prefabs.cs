@@ -359,8 +359,8 @@ public static class Prefabs
         var base0 = Layer("Sword", 1,
             new[]
             {
-                State("Idle", 1, true), Swing("SwordSlash1", 0.5f, hand, -70, 70), Swing("SwordSlash2", 0.5f, hand, 70, -70),
-                Swing("SwordSlash3", 0.6f, hand, -90, 90), State("Blink", 0.1f, false, (0f, "Blink")), State("Hit", 0.3f),
+                State("Idle", 1, true), Swing("SwordSlash1", 0.5f, hand, -110, 90), Swing("SwordSlash2", 0.5f, hand, 110, -90),
+                Swing("SwordSlash3", 0.6f, hand, -110, 110), State("Blink", 0.1f, false, (0f, "Blink")), State("Hit", 0.3f),
                 State("ShieldBlock", 0.3f), State("Death", 1)
             },
             On(null, "Death", "Death"), On(null, "Hit", "Hit"), On(null, "Blink", "Blink"), On(null, "ShieldBlock", "ShieldBlock"),
@@ -381,10 +381,10 @@ public static class Prefabs
         }
         return Controller(base0,
             Weapon("Bow", State("BowShoot", 0.6f, false, (0.1f, "PullBow"), (0.4f, "ReleaseBow"))),
-            Weapon("Hammer", Swing("HammerSmash", 0.8f, hand, -90, 60, (0.5f, "HammerHit"))),
-            Weapon("SwordAndShield", Swing("ShieldSlash1", 0.5f, hand, -70, 70), Swing("ShieldSlash2", 0.5f, hand, 70, -70)),
-            Weapon("Daggers", Swing("DaggerSlice1", 0.4f, hand, -60, 60), Swing("DaggerSlice2", 0.4f, "LeftHand", 60, -60),
-                Swing("DaggerSlice3", 0.5f, hand, -80, 80)),
+            Weapon("Hammer", Swing("HammerSmash", 0.8f, hand, -120, 60, (0.5f, "HammerHit"))),
+            Weapon("SwordAndShield", Swing("ShieldSlash1", 0.5f, hand, -110, 90), Swing("ShieldSlash2", 0.5f, hand, 110, -90)),
+            Weapon("Daggers", Swing("DaggerSlice1", 0.4f, hand, -110, 90), Swing("DaggerSlice2", 0.4f, "LeftHand", 110, -90),
+                Swing("DaggerSlice3", 0.5f, hand, -110, 110)),
             Weapon("MagicStaff", State("MagicStaffBolt", 0.6f, false, (0.3f, "StaffCast"))));
     }
 

@@ -64,7 +64,7 @@ public static class Scenes
         CameraAndMouse();
         var floor = Obj("Floor");
         floor.layer = EnvironmentLayer;
-        Box(floor, new Vector3(0, -0.05f, 0), new Vector3(30, 0.1f, 30));
+        Box(floor, new Vector3(0, -0.06f, 0), new Vector3(30, 0.1f, 30));
         Mesh(floor);
         var ui = Obj("Tutorial UI");
         TweenAlpha Splash(string name) => Add<TweenAlpha>(Obj(name, ui), t => { t.from = 1; t.to = 0; t.duration = 1; t.enabled = false; });
