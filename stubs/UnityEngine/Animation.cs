@@ -134,11 +134,12 @@ namespace UnityEngine
 
         // One frame: each layer moves on in time, fires the events it passed, and takes the first
         // transition whose condition holds. Every layer sees a trigger set before the frame; the
-        // ones used are cleared after. The base layer always counts as weighted.
+        // ones used are cleared after. The base layer's events always fire.
         internal void Tick()
         {
             Init();
             var layers = Layers;
+            if (layers.Count == 0) return;
             used.Clear();
             for (int i = 0; i < layers.Count; i++)
             {
@@ -157,9 +158,13 @@ namespace UnityEngine
                         }
                 if (s.loop && time[i] >= s.length && s.length > 0) time[i] %= s.length;
                 if (current[i] == s) Transition(i, layers[i]);
-                if (active) Pose(current[i], time[i]);
             }
             triggers.ExceptWith(used);
+            // The top weighted layer overrides the pose of those under it.
+            int top = 0;
+            for (int i = 1; i < layers.Count; i++) if (weights[i] > 0) top = i;
+            for (int i = 0; i < layers.Count; i++) if (i != top) Unpose(current[i]);
+            Pose(current[top], time[top]);
         }
 
         static bool Passed(float before, float after, float at, AnimatorState s)

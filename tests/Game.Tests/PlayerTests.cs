@@ -75,4 +75,209 @@ public class PlayerTests : GameTest
         Assert.True(p.transform.position.z > 0.2f);
         Assert.Contains(FindAll<ParticleSystem>(), s => s.name == "Blood(Clone)");
     }
+
+    PlayerScript Armed(string weapon)
+    {
+        var p = Ready();
+        p.PickUpWeapon((GameObject)Object.Instantiate(Prefabs.weapons.First(w => w.name == weapon)));
+        return p;
+    }
+
+    [Fact]
+    public void CombosChainAndTheThirdDaggerSliceAlwaysCrits()
+    {
+        var p = Armed("Daggers");
+        Assert.Equal(PlayerScript.Weapons.Daggers, p.weapon);
+        Assert.Equal(1, p.model.GetComponent<Animator>().GetLayerWeight(4));
+        p.critDamagePercent = 2;
+        var anim = p.model.GetComponent<Animator>();
+        Run("tap Mouse0", "frames 3", "tap Mouse0", "frames 20");
+        Assert.True(anim.GetCurrentAnimatorStateInfo(4).IsName("DaggerSlice2"));
+        Run("tap Mouse0", "frames 16");
+        Assert.True(anim.GetCurrentAnimatorStateInfo(4).IsName("DaggerSlice3"));
+        var skeleton = Spawn(0, p.transform.position + Vector3.forward);
+        Run("frames 1");
+        skeleton.stunTimer = 10;
+        Run("frames 20");
+        Assert.Equal(skeleton.maxHealth - 16, skeleton.health);
+        Run("wait 1");
+        Assert.False(p.IsAttacking());
+        Assert.True(p.inputAllowed);
+    }
+
+    [Fact]
+    public void HeavyWeaponsHitSmashAndKillsGiveBoosts()
+    {
+        var p = Armed("Hammer");
+        p.gameObject.AddComponent<Rage>();
+        p.skillStats.deathSpeedBoost = 1;
+        p.skillStats.deathSpeedBoostSeconds = 1;
+        p.skillStats.killDamageBoostPercent = 0.5f;
+        p.skillStats.killDamageBoostSeconds = 1;
+        var skeleton = Spawn(0, new Vector3(0, 0, 1));
+        Run("frames 1");
+        skeleton.health = 20;
+        skeleton.stunTimer = 10;
+        Run("tap Mouse0", "frames 30");
+        Assert.True(skeleton.dead);
+        Assert.Equal(4, p.speed);
+        Assert.Equal(12, p.bonusDamage);
+        Assert.True(p.skillStats.speedTrail.activeSelf);
+        Assert.Contains(FindAll<ParticleSystem>(), s => s.name == "HammerSmash(Clone)");
+        Run("wait 1.1");
+        Assert.Equal(3, p.speed);
+        Assert.Equal(0, p.bonusDamage);
+    }
+
+    [Fact]
+    public void BowAndStaffShootAndAKnightBlocksOutsideItsWindUp()
+    {
+        var p = Armed("Bow");
+        var skeleton = Spawn(0, new Vector3(0, 0, 4));
+        Run("frames 1");
+        skeleton.stunTimer = 10;
+        Run("tap Mouse0", "frames 22");
+        var arrow = FindAll<PlayerScript.ArrowScript>().Single();
+        Assert.False(p.weaponGameObjects.arrow.activeSelf);
+        Run("wait 0.4");
+        Assert.Equal(skeleton.maxHealth - 12, skeleton.health);
+        Assert.True(arrow == null);
+        var stuck = skeleton.GetComponentsInChildren<Transform>().Single(t => t.name == "Arrow(Clone)");
+        Run("wait 2");
+        Assert.True(stuck == null);
+
+        p.PickUpWeapon((GameObject)Object.Instantiate(Prefabs.weapons.First(w => w.name == "MagicStaff")));
+        skeleton.health = skeleton.maxHealth;
+        Run("tap Mouse0", "wait 1");
+        Assert.Equal(skeleton.maxHealth - 12, skeleton.health);
+
+        skeleton.TakeDamage(1000);
+        var knight = (GoodKnight)Spawn(3, new Vector3(0, 0, 3));
+        Run("frames 1");
+        knight.stunTimer = 10;
+        Run("tap Mouse0", "wait 1");
+        Assert.Equal(knight.maxHealth, knight.health);
+    }
+
+    [Fact]
+    public void EnemyHitsGoThroughShieldArmorReflectAndKnockBack()
+    {
+        var p = Ready();
+        var skeleton = Spawn(0, new Vector3(0, 0, 0.7f));
+        p.skillStats.shieldAmount = 3;
+        p.skillStats.shieldGameObject.SetActive(true);
+        Run("frames 2");
+        Assert.Equal(98, p.health);
+        Assert.Equal(0, p.skillStats.shieldAmount);
+        Assert.False(p.skillStats.shieldGameObject.activeSelf);
+        Assert.Equal(196, p.hudObjects.healthBarSprite.width);
+        Assert.True(p.hit);
+        Assert.True(p.transform.position.z < -0.05f);
+        Run("wait 0.6");
+        Assert.False(p.hit);
+
+        p.skillStats.damageReductionChance = 1;
+        p.skillStats.damageReductionPercent = 0.5f;
+        p.skillStats.damageReturnedPercent = 1;
+        p.skillStats.reflectFreezePercent = 1;
+        skeleton.transform.position = p.transform.position + Vector3.forward * 0.7f;
+        Run("wait 0.5");
+        Assert.Equal(96, p.health);
+        Assert.Equal(skeleton.maxHealth - 2, skeleton.health);
+        Assert.True(skeleton.frozen && skeleton.iceBlock.activeSelf);
+    }
+
+    [Fact]
+    public void ShieldBlocksAHitAndIsReadyTwoSecondsLater()
+    {
+        var p = Armed("SwordAndShield");
+        Assert.False(p.shieldBlock);
+        Run("wait 2.05");
+        Assert.True(p.shieldBlock);
+        var skeleton = Spawn(0, new Vector3(0, 0, 0.7f));
+        Run("frames 2");
+        Assert.Equal(100, p.health);
+        Assert.False(p.shieldBlock);
+        skeleton.TakeDamage(1000);
+        // The block's push back holds the count for its half second.
+        Run("wait 2");
+        Assert.False(p.shieldBlock);
+        Run("wait 0.6");
+        Assert.True(p.shieldBlock);
+    }
+
+    [Fact]
+    public void DeathInADungeonShowsTheDeathScreenAndStopsInput()
+    {
+        LoadDungeon();
+        var p = Player;
+        p.TakeDamage(1000);
+        Assert.True(p.dead);
+        Assert.True(p.hudObjects.death.activeSelf && p.skillStats.deathParticles.activeSelf);
+        Assert.Equal("gameOver", Camera.main.GetComponent<AudioSource>().lastPlayed.name);
+        var at = p.transform.position;
+        Run("hold D", "wait 0.5", "release D");
+        Assert.Equal(at, p.transform.position);
+    }
+
+    [Fact]
+    public void HudButtonsPauseOpenPanelsAndSwitchToFirstPerson()
+    {
+        var p = Ready();
+        var h = p.hudObjects;
+        Run("tap Escape");
+        Assert.True(h.menu.activeSelf && h.menuUp);
+        Assert.Equal(0, Time.timeScale);
+        Run("tap Escape");
+        Assert.True(h.menuUp);
+        Run("click MenuButton");
+        Assert.False(h.menu.activeSelf);
+        Assert.Equal(1, Time.timeScale);
+
+        Run("click SkillTreeButton");
+        Assert.True(h.skillTreeGameObject.activeSelf);
+        Assert.Equal(0, Time.timeScale);
+        Run("click PotionButton");
+        Assert.False(h.potionGameObject.activeSelf);
+        Run("click SkillTreeButton");
+        Assert.False(h.skillTreeGameObject.activeSelf);
+        Assert.Equal(1, Time.timeScale);
+        Run("click PotionButton");
+        Assert.True(h.potionGameObject.activeSelf);
+        Run("click SkillTreeButton");
+        Assert.False(h.skillTreeGameObject.activeSelf);
+        Run("click PotionButton");
+        Assert.False(h.potionGameObject.activeSelf);
+
+        var cam = Find<CameraFollow>();
+        Run("click FirstPersonButton");
+        Assert.Same(p.transform, cam.transform.parent);
+        Assert.Equal("FPSCam", cam.GetComponent<Animation>().playing);
+        Run("click CancelFirstPersonButton", "wait 4.9");
+        Assert.True(p.firstPerson);
+        Run("wait 0.2");
+        Assert.False(p.firstPerson);
+        Assert.True(cam.follow && cam.transform.parent == null);
+    }
+
+    [Fact]
+    public void DamageAddsTheLowHealthFactorBonusAndCritAndALateHitDoesNothing()
+    {
+        var p = Ready();
+        var skeleton = Spawn(0, new Vector3(0, 0, 1));
+        Run("frames 1");
+        skeleton.stunTimer = 10;
+        skeleton.maxHealth = 100;
+        skeleton.health = 50;
+        p.skillStats.halfHealthBonusDamage = 1.5f;
+        p.critStrikePercent = 1;
+        p.critDamagePercent = 2;
+        p.bonusDamage = 2;
+        Run("tap Mouse0", "frames 20");
+        Assert.Equal(50 - (15 + 2) * 2, skeleton.health);
+        Run("wait 1");
+        p.HitUnit(skeleton);
+        Assert.Equal(16, skeleton.health);
+        Assert.True(p.inputAllowed);
+    }
 }
