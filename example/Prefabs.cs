@@ -355,7 +355,7 @@ public static class Prefabs
 
     static RuntimeAnimatorController PlayerController()
     {
-        const string hand = "RightHand";
+        const string hand = "RightArm";
         var base0 = Layer("Sword", 1,
             new[]
             {
@@ -383,7 +383,7 @@ public static class Prefabs
             Weapon("Bow", State("BowShoot", 0.6f, false, (0.1f, "PullBow"), (0.4f, "ReleaseBow"))),
             Weapon("Hammer", Swing("HammerSmash", 0.8f, hand, -120, 60, (0.5f, "HammerHit"))),
             Weapon("SwordAndShield", Swing("ShieldSlash1", 0.5f, hand, -110, 90), Swing("ShieldSlash2", 0.5f, hand, 110, -90)),
-            Weapon("Daggers", Swing("DaggerSlice1", 0.4f, hand, -110, 90), Swing("DaggerSlice2", 0.4f, "LeftHand", 110, -90),
+            Weapon("Daggers", Swing("DaggerSlice1", 0.4f, hand, -110, 90), Swing("DaggerSlice2", 0.4f, "LeftArm", 110, -90),
                 Swing("DaggerSlice3", 0.5f, hand, -110, 110)),
             Weapon("MagicStaff", State("MagicStaffBolt", 0.6f, false, (0.3f, "StaffCast"))));
     }
@@ -417,28 +417,33 @@ public static class Prefabs
         var model = Obj("Model", g);
         Mesh(model);
         Animator(model, PlayerController());
+        // The arms turn through a swing and carry the weapons; a hand's -y points ahead of it.
+        var rightArm = Obj("RightArm", model, new Vector3(0.3f, 0.7f, 0));
+        var leftArm = Obj("LeftArm", model, new Vector3(-0.3f, 0.7f, 0));
         var bones = new PlayerScript.PlayerBones
         {
-            rightHand = Obj("RightHand", model, new Vector3(0.3f, 0.7f, 0)),
-            leftHand = Obj("LeftHand", model, new Vector3(-0.3f, 0.7f, 0)),
+            rightHand = Obj("RightHand", rightArm, new Vector3(0, 0, 0.3f)),
+            leftHand = Obj("LeftHand", leftArm, new Vector3(0, 0, 0.3f)),
             head = Obj("Head", model, new Vector3(0, 0.9f, 0)),
             chest = Obj("Chest", model, new Vector3(0, 0.6f, 0)),
             rightFoot = Obj("RightFoot", model, new Vector3(0.15f, 0, 0)),
             leftFoot = Obj("LeftFoot", model, new Vector3(-0.15f, 0, 0)),
         };
+        bones.rightHand.transform.localEulerAngles = new Vector3(-90, 0, 0);
+        bones.leftHand.transform.localEulerAngles = new Vector3(-90, 0, 0);
         var w = new PlayerScript.WeaponGameObjects();
-        w.sword = WeaponModel(bones.rightHand, "Sword", true, out w.swordTrailRenderer);
-        w.flameSword = WeaponModel(bones.rightHand, "FlameSword", true, out w.flameSwordTrail);
-        w.hammer = WeaponModel(bones.rightHand, "Hammer", true, out w.hammerTrailRenderer);
-        w.oneHandedSword = WeaponModel(bones.rightHand, "OneHandedSword", true, out w.swordShieldTrailRenderer);
-        w.rHandDagger = WeaponModel(bones.rightHand, "RightDagger", true, out w.rHandDaggerTrail);
-        w.lHandDagger = WeaponModel(bones.leftHand, "LeftDagger", true, out w.lHandDaggerTrail);
-        w.shield = WeaponModel(bones.leftHand, "Shield", false, out _);
-        w.bow = WeaponModel(bones.rightHand, "Bow", false, out _);
+        w.sword = WeaponModel(rightArm, "Sword", true, out w.swordTrailRenderer);
+        w.flameSword = WeaponModel(rightArm, "FlameSword", true, out w.flameSwordTrail);
+        w.hammer = WeaponModel(rightArm, "Hammer", true, out w.hammerTrailRenderer);
+        w.oneHandedSword = WeaponModel(rightArm, "OneHandedSword", true, out w.swordShieldTrailRenderer);
+        w.rHandDagger = WeaponModel(rightArm, "RightDagger", true, out w.rHandDaggerTrail);
+        w.lHandDagger = WeaponModel(leftArm, "LeftDagger", true, out w.lHandDaggerTrail);
+        w.shield = WeaponModel(leftArm, "Shield", false, out _);
+        w.bow = WeaponModel(rightArm, "Bow", false, out _);
         Add<Animator>(w.bow);
         w.arrow = Obj("Arrow", w.bow, new Vector3(0, 0, 0.3f));
         Mesh(w.arrow);
-        w.magicStaff = WeaponModel(bones.rightHand, "MagicStaff", false, out _);
+        w.magicStaff = WeaponModel(rightArm, "MagicStaff", false, out _);
         w.hammerSmashParticles = Obj("HammerSmash", w.hammer, new Vector3(0, -0.7f, 0.5f), false);
         Particles(w.hammerSmashParticles);
         w.magicStaffBolts = Obj("StaffBolts", g, null, false);
