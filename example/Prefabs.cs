@@ -138,6 +138,7 @@ public static class Prefabs
         {
             a.keyCost = cost;
             a.toolTip = name;
+            a.spriteName = name;
             a.headArmor = pieces[0];
             a.chestArmor = pieces[1];
             a.rightHandArmor = pieces[2];
