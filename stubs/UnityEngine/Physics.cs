@@ -36,14 +36,18 @@ namespace UnityEngine
         public bool enabled { get => enabledField; set { enabledField = value; World.Changed(); } }
         public bool isTrigger;
         [NonSerialized] int boundsStamp = -1;
+        [NonSerialized] (Vector3, Vector3) boundsShape;
         [NonSerialized] Bounds boundsCache;
 
+        // Renewed when the transform or the collider's own shape changes.
         internal Bounds CachedBounds()
         {
             int s = transform.Stamp;
-            if (s != boundsStamp) { boundsCache = WorldBounds(); boundsStamp = s; }
+            var shape = Shape();
+            if (s != boundsStamp || shape != boundsShape) { boundsCache = WorldBounds(); boundsStamp = s; boundsShape = shape; }
             return boundsCache;
         }
+        internal abstract (Vector3, Vector3) Shape();
 
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         internal bool live => enabled && !destroyed && gameObject.live;
@@ -76,6 +80,7 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 size = Vector3.one;
+        internal override (Vector3, Vector3) Shape() => (center, size);
 
         internal override float Enter(Vector3 a, Vector3 b)
         {
@@ -149,6 +154,7 @@ namespace UnityEngine
     {
         public Vector3 center;
         public float radius = 0.5f;
+        internal override (Vector3, Vector3) Shape() => (center, new Vector3(radius, 0, 0));
 
         internal Vector3 WorldCenter => transform.TransformPoint(center);
         internal float WorldRadius
