@@ -140,4 +140,20 @@ public class ItemTests : GameTest
             Assert.InRange(cost - basePrice, 2, 4);
         }
     }
+
+    [Fact]
+    public void ChestsNeverHoldWhatIsHeldAndPreferAnEmptyArmorSlot()
+    {
+        var p = Ready();
+        new GameObject("Manager").AddComponent<LevelManager>();
+        Prefabs.chests[0].GetComponent<ChestScript>().itemsList =
+            new System.Collections.Generic.List<GameObject> { Prefabs.armors[0], Prefabs.spells[1], Prefabs.armors[3] };
+        for (int i = 0; i < 5; i++) Place(Prefabs.chests[0], new Vector3(i * 3, 0, 5));
+        Run("frames 2");
+        Assert.DoesNotContain(FindAll<ChestScript>(), c => c.itemInChest.name == "ClothArmor(Clone)");
+        p.startingArmor = null;
+        var chosen = Place(Prefabs.chests[0], new Vector3(0, 0, 8)).GetComponent<ChestScript>();
+        Run("frames 2");
+        Assert.Equal("RogueArmor(Clone)", chosen.itemInChest.name);
+    }
 }
