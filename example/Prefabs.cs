@@ -27,10 +27,10 @@ public static class Prefabs
 
     static GameObject Asset(string name) => Obj(name);
 
-    static GameObject WithParticles(string name, int count = 10)
+    static GameObject WithParticles(string name, int count = 10, float lifetime = 2)
     {
         var g = Asset(name);
-        Particles(g, count);
+        Particles(g, count, 1, lifetime);
         return g;
     }
 
@@ -38,10 +38,10 @@ public static class Prefabs
     {
         void R(string path, Object o) => UnityEngine.Resources.Register(path, o);
 
-        var xp = WithParticles("XPParticles");
+        var xp = WithParticles("XPParticles", 10, 5);
         Add<XPParticles>(xp);
         R("XPParticles", xp);
-        var health = WithParticles("HealthParticles");
+        var health = WithParticles("HealthParticles", 10, 5);
         Add<HealthParticles>(health);
         R("HealthParticles", health);
         foreach (var n in new[] { "Blood", "LargeUnitBlood", "BlinkParticles", "RageParticles" })
