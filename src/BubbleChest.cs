@@ -71,8 +71,8 @@ public class BubbleChest : MonoBehaviour
         this.opened = true;
         this.player.soundEffectSource.PlayOneShot(this.sound);
         GetComponent<Animator>().SetTrigger("Open");
-        // The chest's PointToLocation component is removed once it is opened.
-        Destroy(gameObject.GetComponent<PointToLocation>());
+        // The chest's pointer is ended once it is opened.
+        gameObject.GetComponent<PointToLocation>().EndScene();
 
         GameObject particles = (GameObject)Instantiate(Resources.Load("XPParticles"), this.transform.position + Vector3.up * 2, Quaternion.Euler(new Vector3(-90, 0, 0)));
 

@@ -101,7 +101,7 @@ public class ChestScript : MonoBehaviour
         opened = true;
         player.soundEffectSource.PlayOneShot(sound);
         GetComponent<Animator>().SetTrigger("Open");
-        Destroy(GetComponent<PointToLocation>());
+        GetComponent<PointToLocation>().EndScene();
         itemInChest.SetActive(true);
     }
 

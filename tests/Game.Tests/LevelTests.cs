@@ -116,6 +116,8 @@ public class LevelTests : GameTest
 
         for (int i = 0; i < 40 && !Find<DungeonGen>().levelLoaded; i++) Game.Wait(0.5f);
         Assert.Equal("Level 2", Find<NewStageScreen>().text);
+        Find<LevelManager>().NextLevel();
+        Assert.Equal(3, Find<LevelManager>().stageSceneNumber);
         p.Restart();
         Run("wait 0.5");
         Assert.True(p == null);

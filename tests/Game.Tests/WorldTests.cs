@@ -50,6 +50,13 @@ public class WorldTests : GameTest
         Run("frames 1");
         Assert.True(dragonPointer == null);
         Assert.Equal(2, FindAll<PointToLocation>().Length);
+
+        var chest = FindAll<PointToLocation>().Single(x => x.GetComponent<TrapDoor>() == null);
+        var chestPointer = chest.pointer;
+        p.AddKeys(10);
+        p.transform.position = chest.transform.position;
+        Run("wait 1.1", "tap E", "frames 1");
+        Assert.True(chestPointer == null);
     }
 
     [Fact]
