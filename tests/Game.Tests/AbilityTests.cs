@@ -6,21 +6,10 @@ public class AbilityTests : GameTest
 {
     PlayerScript Wearing(string armor)
     {
-        Load(1);
-        Run("wait 6.5", "aim 0 20");
-        var p = Player;
+        var p = Ready();
         p.PickUpArmor((GameObject)Object.Instantiate(Prefabs.armors.First(a => a.name == armor)));
         Run("frames 1");
         return p;
-    }
-
-    static Unit Spawn(int enemy, Vector3 at, int health = 100)
-    {
-        var u = ((GameObject)Object.Instantiate(Prefabs.enemies[enemy], at, Quaternion.Euler(0, 180, 0))).GetComponent<Unit>();
-        Game.Frames(1);
-        u.stunTimer = 1000;
-        u.health = u.maxHealth = health;
-        return u;
     }
 
     [Fact]
@@ -32,7 +21,7 @@ public class AbilityTests : GameTest
         var demon = armor.demonHolder.transform.GetChild(0);
         Run("wait 0.25");
         Assert.InRange(demon.position.y, 0.1f, 0.4f);
-        var target = Spawn(0, new Vector3(0, 0, 4.5f));
+        var target = Spawn(0, new Vector3(0, 0, 4.5f), 100);
         Run("wait 0.5");
         Assert.True(target.spotted);
         Assert.Null(armor.target);
@@ -52,8 +41,7 @@ public class AbilityTests : GameTest
         Assert.False(p.invisible);
         Run("wait 0.2");
         Assert.True(p.invisible);
-        var skeleton = Spawn(0, new Vector3(0, 0, 3));
-        skeleton.stunTimer = 0;
+        var skeleton = Spawn(0, new Vector3(0, 0, 3), act: true);
         Run("wait 1");
         Assert.False(skeleton.spotted);
         Assert.Equal(new Vector3(0, 0, 3), skeleton.transform.position);
@@ -74,7 +62,7 @@ public class AbilityTests : GameTest
         Assert.InRange(Vector3.Distance(ball.position, p.transform.position + Vector3.up * 0.5f), 1.3f, 1.6f);
         Run("wait 30");
         Assert.Equal(10, robes.wizardBallHolder.transform.childCount);
-        var skeleton = Spawn(0, p.transform.position + Vector3.forward * 1.5f);
+        var skeleton = Spawn(0, p.transform.position + Vector3.forward * 1.5f, 100);
         Run("wait 1");
         Assert.True(skeleton.health <= 80 && skeleton.health % 20 == 0);
         Assert.True(robes.wizardBallHolder.transform.childCount < 10);

@@ -4,13 +4,6 @@ using Xunit;
 
 public class EnemyTests : GameTest
 {
-    PlayerScript Ready()
-    {
-        Load(1);
-        Run("wait 6.5", "aim 0 20");
-        return Player;
-    }
-
     static T Spawn<T>(Vector3 at) where T : Unit
     {
         var prefab = Prefabs.enemies.Concat(new[] { Prefabs.dragon }).First(e => e.GetComponent<T>() != null && e.GetComponent<Unit>().GetType() == typeof(T));

@@ -22,6 +22,24 @@ public abstract class GameTest
     }
 
     protected static PlayerScript Player => Object.FindObjectOfType<PlayerScript>();
+
+    /// <summary>The tutorial with input allowed and the mouse straight ahead.</summary>
+    protected PlayerScript Ready()
+    {
+        Load(1);
+        Run("wait 6.5", "aim 0 20");
+        return Player;
+    }
+
+    /// <summary>An enemy facing the player after its first frame, held still unless it is to act.</summary>
+    protected static Unit Spawn(int enemy, Vector3 at, int health = 0, bool act = false)
+    {
+        var u = ((GameObject)Object.Instantiate(Prefabs.enemies[enemy], at, Quaternion.Euler(0, 180, 0))).GetComponent<Unit>();
+        Game.Frames(1);
+        if (!act) u.stunTimer = 1000;
+        if (health > 0) u.health = u.maxHealth = health;
+        return u;
+    }
     protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
     protected static T[] FindAll<T>() where T : Object => Object.FindObjectsOfType<T>();
 

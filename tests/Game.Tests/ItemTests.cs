@@ -4,24 +4,8 @@ using Xunit;
 
 public class ItemTests : GameTest
 {
-    PlayerScript Ready()
-    {
-        Load(1);
-        Run("wait 6.5", "aim 0 20");
-        return Player;
-    }
-
     static GameObject Place(GameObject prefab, Vector3 at) => (GameObject)Object.Instantiate(prefab, at, Quaternion.identity);
     static GameObject Item(System.Collections.Generic.List<GameObject> list, string name, Vector3 at) => Place(list.First(x => x.name == name), at);
-
-    static Unit Spawn(int enemy, Vector3 at, int health = 0)
-    {
-        var u = Place(Prefabs.enemies[enemy], at).GetComponent<Unit>();
-        Game.Frames(1);
-        u.stunTimer = 1000;
-        if (health > 0) u.health = u.maxHealth = health;
-        return u;
-    }
 
     [Fact]
     public void KeysDropFromKillsAndArePickedUp()

@@ -4,17 +4,6 @@ using Xunit;
 
 public class PlayerTests : GameTest
 {
-    /// <summary>The tutorial with input allowed and the mouse straight ahead.</summary>
-    PlayerScript Ready()
-    {
-        Load(1);
-        Run("wait 6.5", "aim 0 20");
-        return Player;
-    }
-
-    static Unit Spawn(int enemy, Vector3 at) =>
-        ((GameObject)Object.Instantiate(Prefabs.enemies[enemy], at, Quaternion.Euler(0, 180, 0))).GetComponent<Unit>();
-
     [Fact]
     public void MovesInWorldAxesAndFacesTheMouse()
     {
@@ -63,8 +52,6 @@ public class PlayerTests : GameTest
     {
         var p = Ready();
         var skeleton = Spawn(0, new Vector3(0, 0, 1));
-        Run("frames 1");
-        skeleton.stunTimer = 10;
         Run("tap Mouse0", "frames 1");
         Assert.True(p.IsAttacking());
         Assert.False(p.weaponColliderOn);
@@ -96,8 +83,6 @@ public class PlayerTests : GameTest
         Run("tap Mouse0", "frames 16");
         Assert.True(anim.GetCurrentAnimatorStateInfo(4).IsName("DaggerSlice3"));
         var skeleton = Spawn(0, p.transform.position + Vector3.forward);
-        Run("frames 1");
-        skeleton.stunTimer = 10;
         Run("frames 20");
         Assert.Equal(skeleton.maxHealth - 16, skeleton.health);
         Run("wait 1");
@@ -114,10 +99,7 @@ public class PlayerTests : GameTest
         p.skillStats.deathSpeedBoostSeconds = 1;
         p.skillStats.killDamageBoostPercent = 0.5f;
         p.skillStats.killDamageBoostSeconds = 1;
-        var skeleton = Spawn(0, new Vector3(0, 0, 1));
-        Run("frames 1");
-        skeleton.health = 20;
-        skeleton.stunTimer = 10;
+        var skeleton = Spawn(0, new Vector3(0, 0, 1), 20);
         Run("tap Mouse0", "frames 30");
         Assert.True(skeleton.dead);
         Assert.Equal(4, p.speed);
@@ -134,8 +116,6 @@ public class PlayerTests : GameTest
     {
         var p = Armed("Bow");
         var skeleton = Spawn(0, new Vector3(0, 0, 4));
-        Run("frames 1");
-        skeleton.stunTimer = 10;
         Run("tap Mouse0", "frames 22");
         var arrow = FindAll<PlayerScript.ArrowScript>().Single();
         Assert.False(p.weaponGameObjects.arrow.activeSelf);
@@ -153,8 +133,6 @@ public class PlayerTests : GameTest
 
         skeleton.TakeDamage(1000);
         var knight = (GoodKnight)Spawn(3, new Vector3(0, 0, 3));
-        Run("frames 1");
-        knight.stunTimer = 10;
         Run("tap Mouse0", "wait 1");
         Assert.Equal(knight.maxHealth, knight.health);
     }
@@ -163,7 +141,7 @@ public class PlayerTests : GameTest
     public void EnemyHitsGoThroughShieldArmorReflectAndKnockBack()
     {
         var p = Ready();
-        var skeleton = Spawn(0, new Vector3(0, 0, 0.7f));
+        var skeleton = Spawn(0, new Vector3(0, 0, 0.7f), act: true);
         p.skillStats.shieldAmount = 3;
         p.skillStats.shieldGameObject.SetActive(true);
         Run("frames 2");
@@ -194,7 +172,7 @@ public class PlayerTests : GameTest
         Assert.False(p.shieldBlock);
         Run("wait 2.05");
         Assert.True(p.shieldBlock);
-        var skeleton = Spawn(0, new Vector3(0, 0, 0.7f));
+        var skeleton = Spawn(0, new Vector3(0, 0, 0.7f), act: true);
         Run("frames 2");
         Assert.Equal(100, p.health);
         Assert.False(p.shieldBlock);
@@ -265,8 +243,6 @@ public class PlayerTests : GameTest
     {
         var p = Ready();
         var skeleton = Spawn(0, new Vector3(0, 0, 1));
-        Run("frames 1");
-        skeleton.stunTimer = 10;
         skeleton.maxHealth = 100;
         skeleton.health = 50;
         p.skillStats.halfHealthBonusDamage = 1.5f;

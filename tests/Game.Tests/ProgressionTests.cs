@@ -4,13 +4,6 @@ using Xunit;
 
 public class ProgressionTests : GameTest
 {
-    PlayerScript Ready()
-    {
-        Load(1);
-        Run("wait 6.5", "aim 0 20");
-        return Player;
-    }
-
     static T Skill<T>() where T : Skill => Find<T>();
     static void Click(Skill s) => Game.Run("click " + s.name);
 

@@ -4,22 +4,11 @@ using Xunit;
 
 public class SpellTests : GameTest
 {
-    PlayerScript Ready(string spell = null)
+    PlayerScript Ready(string spell)
     {
-        Load(1);
-        Run("wait 6.5", "aim 0 20");
-        var p = Player;
-        if (spell != null) p.PickUpSpell((GameObject)Object.Instantiate(Prefabs.spells.First(s => s.name == spell)));
+        var p = Ready();
+        p.PickUpSpell((GameObject)Object.Instantiate(Prefabs.spells.First(s => s.name == spell)));
         return p;
-    }
-
-    static Unit Spawn(int enemy, Vector3 at, int health = 0)
-    {
-        var u = ((GameObject)Object.Instantiate(Prefabs.enemies[enemy], at, Quaternion.Euler(0, 180, 0))).GetComponent<Unit>();
-        Game.Frames(1);
-        u.stunTimer = 1000;
-        if (health > 0) u.health = u.maxHealth = health;
-        return u;
     }
 
     [Fact]
