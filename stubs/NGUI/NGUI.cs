@@ -56,12 +56,11 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        factor = Mathf.Clamp01(factor + Time.deltaTime / Mathf.Max(duration, 1e-4f));
+        factor = Mathf.Clamp01(factor + Time.deltaTime / System.Math.Max(duration, 1e-4f));
         Sample(factor);
         if (factor >= 1) enabled = false;
     }
 
-    public float tweenFactor => factor;
     protected abstract void Sample(float t);
 }
 

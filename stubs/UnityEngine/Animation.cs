@@ -30,7 +30,6 @@ namespace UnityEngine
         Dictionary<string, AnimationState> States =>
             states ??= clips.ToDictionary(c => c.name, c => new AnimationState { name = c.name, length = c.length });
         public AnimationState this[string name] => States.TryGetValue(name, out var s) ? s : null;
-        public void AddClip(AnimationClip clip, string newName) { clips.Add(clip); states = null; }
         public bool Play(string name)
         {
             if (this[name] == null) return false;
@@ -117,7 +116,6 @@ namespace UnityEngine
         public float GetFloat(string name) { Init(); return floats.TryGetValue(name, out var f) ? f : 0; }
         // A trigger stays set until a transition uses it.
         public void SetTrigger(string name) => triggers.Add(name);
-        public void ResetTrigger(string name) => triggers.Remove(name);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {

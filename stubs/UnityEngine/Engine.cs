@@ -40,8 +40,6 @@ namespace UnityEngine
         {
             foreach (var c in coroutines.ToArray()) c.Stop();
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }
@@ -332,31 +330,29 @@ namespace UnityEngine
     {
         public static float timeScale = 1;
         public static float time { get; internal set; }
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
         public const float fixedStep = 0.02f;
         public static float deltaTime => fixedStep * timeScale;
-        public static float unscaledDeltaTime => fixedStep;
     }
 
     public enum KeyCode { None, A, D, E, S, W, Escape, Mouse0, Mouse1 }
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
         public static Vector3 mousePosition;
 
         // Host side: a key goes down or up before the next frame.
         public static void SetKey(KeyCode key, bool pressed)
         {
             if (pressed && held.Add(key)) down.Add(key);
-            if (!pressed && held.Remove(key)) up.Add(key);
+            if (!pressed) held.Remove(key);
         }
-        internal static void EndFrame() { down.Clear(); up.Clear(); }
+        internal static void EndFrame() => down.Clear();
         internal static void Clear() { held.Clear(); EndFrame(); mousePosition = Vector3.zero; }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
     }

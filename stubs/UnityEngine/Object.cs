@@ -22,6 +22,8 @@ namespace UnityEngine
 
     public class Object
     {
+        static int nextId;
+        [NonSerialized] internal readonly int id = ++nextId;
         [NonSerialized] internal bool destroyed;
         public virtual string name { get; set; }
 
@@ -174,13 +176,10 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string t) => gameObject.CompareTag(t);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName, null);
-        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
         internal virtual void OnRemoved() { }
     }
 
@@ -198,6 +197,5 @@ namespace UnityEngine
                     Messages.Invoke(m, value ? "OnEnable" : "OnDisable", null);
             }
         }
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public Vector3 origin, direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public struct RaycastHit
@@ -19,14 +18,12 @@ namespace UnityEngine
         public float distance;
         public Collider collider { get; internal set; }
         public Transform transform => collider == null ? null : (collider.attachedRigidbody != null ? collider.attachedRigidbody.transform : collider.transform);
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
-        public bool isKinematic;
         public bool useGravity = true;
     }
 
@@ -270,7 +267,7 @@ namespace UnityEngine
                 {
                     if (ReferenceEquals(a, b) || (!a.isTrigger && !b.isTrigger)) continue;
                     if (b.attachedRigidbody != null && ReferenceEquals(a.attachedRigidbody, b.attachedRigidbody)) continue;
-                    var key = a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
+                    var key = a.id < b.id ? (a, b) : (b, a);
                     if (now.Contains(key) || !Overlap(a, b)) continue;
                     now.Add(key);
                 }

@@ -63,11 +63,7 @@ namespace UnityEngine
     public class MeshRenderer : Renderer { }
     public class TrailRenderer : Renderer { }
 
-    public class Light : Behaviour
-    {
-        public Color color = Color.white;
-        public float intensity = 1;
-    }
+    public class Light : Behaviour { }
 
     public class TextMesh : Component
     {
@@ -82,10 +78,8 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         [NonSerialized] public AudioClip lastPlayed;
         public void PlayOneShot(AudioClip clip) { if (clip != null) lastPlayed = clip; }
-        public void Play() => lastPlayed = clip;
     }
 
     public class AudioListener : Behaviour { }
