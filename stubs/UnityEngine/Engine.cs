@@ -35,7 +35,6 @@ namespace UnityEngine
         {
             foreach (var c in coroutines.Where(c => c.methodName == methodName).ToArray()) c.Stop();
         }
-        public void StopCoroutine(Coroutine c) => c?.Stop();
         public void StopAllCoroutines()
         {
             foreach (var c in coroutines.ToArray()) c.Stop();
@@ -75,7 +74,15 @@ namespace UnityEngine
             while (!done)
             {
                 IEnumerator top = stack.Peek();
-                if (!top.MoveNext())
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e)
+                {
+                    Messages.Report(e, "a coroutine of " + owner.GetType().Name);
+                    Stop();
+                    return;
+                }
+                if (!more)
                 {
                     stack.Pop();
                     if (stack.Count == 0) { Stop(); return; }
@@ -132,12 +139,14 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                // As in Unity, a script's exception is logged and the frame goes on.
-                Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " in " + b.GetType().Name + "." + name
-                    + "\n" + e.InnerException.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+                Report(e.InnerException, b.GetType().Name + "." + name);
                 return null;
             }
         }
+
+        // As in Unity, a script's exception is logged and the frame goes on.
+        internal static void Report(Exception e, string where) =>
+            Debug.LogError(e.GetType().Name + ": " + e.Message + " in " + where + "\n" + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
     }
 
     internal static class World
@@ -303,13 +312,11 @@ namespace UnityEngine
                 }
             Physics.Step();
             World.RunCoroutines("fixed");
-            foreach (var m in World.Live<MonoBehaviour>())
-                if (m.started && m.enabled && m.gameObject.live && !m.destroyed) Messages.Invoke(m, "Update", null);
+            SendToStarted("Update");
             World.RunCoroutines("update");
             foreach (var p in World.Live<ParticleSystem>()) p.Simulate();
             foreach (var a in World.Live<Animator>()) a.Tick();
-            foreach (var m in World.Live<MonoBehaviour>())
-                if (m.started && m.enabled && m.gameObject.live && !m.destroyed) Messages.Invoke(m, "LateUpdate", null);
+            SendToStarted("LateUpdate");
             World.RunCoroutines("end");
             Input.EndFrame();
             foreach (var d in World.pendingDestroys.ToArray())
@@ -323,6 +330,12 @@ namespace UnityEngine
                 levelToLoad = null;
                 LoadScene(level);
             }
+        }
+
+        static void SendToStarted(string message)
+        {
+            foreach (var m in World.Live<MonoBehaviour>())
+                if (m.started && m.enabled && m.gameObject.live && !m.destroyed) Messages.Invoke(m, message, null);
         }
     }
 
@@ -385,7 +398,6 @@ namespace UnityEngine
         public static Action<string> output = Console.WriteLine;
         public static void Log(object message) => output(message?.ToString() ?? "Null");
         public static void LogError(object message) => output("ERROR: " + message);
-        public static void LogWarning(object message) => output("WARNING: " + message);
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
