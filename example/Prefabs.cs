@@ -217,7 +217,7 @@ public static class Prefabs
         var ice = Obj("IceBlock", g, null, false);
         Mesh(ice);
         Box(g, new Vector3(0, 0.5f, 0), new Vector3(0.6f, 1, 0.6f));
-        Add<Rigidbody>(g, r => r.useGravity = false);
+        Add<Rigidbody>(g);
         return Add<T>(g, u =>
         {
             u.model = model; u.iceBlock = ice; u.challengePoints = challenge;
@@ -414,7 +414,7 @@ public static class Prefabs
     {
         var g = Asset("Player");
         Box(g, new Vector3(0, 0.5f, 0), new Vector3(0.6f, 1, 0.6f));
-        Add<Rigidbody>(g, r => r.useGravity = false);
+        Add<Rigidbody>(g);
         var model = Obj("Model", g);
         Mesh(model);
         Animator(model, PlayerController());

@@ -24,7 +24,6 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
-        public bool useGravity = true;
     }
 
     public abstract class Collider : Component
@@ -124,18 +123,6 @@ namespace UnityEngine
                 min = new Vector3(c.Min(p => p.x), c.Min(p => p.y), c.Min(p => p.z)),
                 max = new Vector3(c.Max(p => p.x), c.Max(p => p.y), c.Max(p => p.z))
             };
-        }
-
-        internal bool ContainsPoint(Vector3 world, float margin)
-        {
-            Vector3 l = transform.InverseTransformPoint(world);
-            Vector3 ls = transform.lossyScale;
-            for (int i = 0; i < 3; i++)
-            {
-                float half = Get(size, i) / 2 + margin / Math.Max(1e-6f, Math.Abs(Get(ls, i)));
-                if (Math.Abs(Get(l, i) - Get(center, i)) > half) return false;
-            }
-            return true;
         }
 
         internal Vector3 ClosestPoint(Vector3 world)
