@@ -12,6 +12,14 @@ public class EnemyTests : GameTest
         return u;
     }
 
+    /// <summary>A generated dungeon with its units taken out, the player in the starting room.</summary>
+    PlayerScript EmptyDungeon()
+    {
+        LoadDungeon();
+        foreach (var u in FindAll<Unit>()) if (!(u is PlayerScript)) Object.DestroyImmediate(u.gameObject);
+        return Player;
+    }
+
     [Fact]
     public void UnitsSpotInSightHideFarAwayStunFreezeAndDie()
     {
@@ -170,9 +178,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void ScareOrChargesToTheWallAndHurtsOnlyWhileCharging()
     {
-        LoadDungeon();
-        var p = Player;
-        foreach (var u in FindAll<Unit>()) if (!(u is PlayerScript)) Object.DestroyImmediate(u.gameObject);
+        var p = EmptyDungeon();
         var scareOr = Spawn<ScareOr>(new Vector3(4, 0.5f, 1));
         p.transform.position = new Vector3(4, 0.1f, 4);
         Run("wait 0.7");
@@ -199,9 +205,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void KnightWindsUpStrikesFromItsBoxAndIsPushedBackWhenBlocking()
     {
-        LoadDungeon();
-        var p = Player;
-        foreach (var u in FindAll<Unit>()) if (!(u is PlayerScript)) Object.DestroyImmediate(u.gameObject);
+        var p = EmptyDungeon();
         var knight = Spawn<GoodKnight>(new Vector3(4, 0.1f, 5));
         var anim = knight.model.GetComponent<Animator>();
         bool woundUp = false;
