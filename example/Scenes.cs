@@ -62,6 +62,7 @@ public static class Scenes
     static void Tutorial()
     {
         CameraAndMouse();
+        // The floor's top sits just under y 0, where the player stands, so lines along the ground pass over it.
         var floor = Obj("Floor");
         floor.layer = EnvironmentLayer;
         Box(floor, new Vector3(0, -0.06f, 0), new Vector3(30, 0.1f, 30));
