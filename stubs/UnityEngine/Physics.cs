@@ -247,13 +247,14 @@ namespace UnityEngine
         internal static void Step()
         {
             var all = Colliders().ToList();
-            var moving = all.Where(c => c.attachedRigidbody != null).ToList();
+            var body = all.ToDictionary(c => c, c => c.attachedRigidbody, ReferenceEqualityComparer.Instance);
+            var moving = all.Where(c => body[c] != null).ToList();
             var now = new HashSet<(Collider, Collider)>();
             foreach (var a in moving)
                 foreach (var b in all)
                 {
                     if (ReferenceEquals(a, b) || (!a.isTrigger && !b.isTrigger)) continue;
-                    if (b.attachedRigidbody != null && ReferenceEquals(a.attachedRigidbody, b.attachedRigidbody)) continue;
+                    if (ReferenceEquals(body[a], body[b])) continue;
                     var key = a.id < b.id ? (a, b) : (b, a);
                     if (now.Contains(key) || !Overlap(a, b)) continue;
                     now.Add(key);

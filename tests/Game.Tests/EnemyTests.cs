@@ -147,7 +147,6 @@ public class EnemyTests : GameTest
         Assert.Equal(3, small.Length);
         var first = small.OrderBy(s => Vector3.Distance(s.transform.position, iceMan.transform.position)).First();
         var at = first.transform.position;
-        first.transform.position = at;
         Run("frames 2");
         Assert.Equal(at, first.transform.position);
         Run("wait 1");
