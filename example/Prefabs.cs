@@ -75,7 +75,7 @@ public static class Prefabs
 
         var stageText = Asset("StageText");
         Add<UILabel>(stageText);
-        Add<TweenPosition>(stageText, t => t.duration = 0.2f);
+        Add<TweenPosition>(stageText, t => { t.duration = 0.2f; t.enabled = false; });
         R("StageText", stageText);
 
         var burning = WithParticles("BurningHandsPart");
@@ -262,6 +262,7 @@ public static class Prefabs
         small.attackDistance = 0.8f;
         var iceMan = Unit<IceMan>("IceMan", UnitController(State("Attack", 0.6f, false, (0.3f, "HitGround"))), 3, 60, 10, 1);
         iceMan.smallIceMan = small.gameObject;
+        iceMan.large = true;
         iceMan.attackDistance = 2;
         iceMan.attackAreaDistance = 1;
 
@@ -465,6 +466,7 @@ public static class Prefabs
             levelUpParticles = Child(g, "LevelUpParticles"),
             deathParticles = Child(g, "DeathParticles"),
             levelUpSound = Clip("levelUp"),
+            damageReductionPercent = 1,
         };
         Particles(stats.levelUpParticles);
         Particles(stats.deathParticles);
@@ -583,7 +585,7 @@ public static class Prefabs
         Skill<MagicUp>(0, 5, false).bonusMagicPercent = 0.1f;
         var armor = Skill<ArmorUp>(0, 3, false);
         armor.damageReductionChance = 0.2f;
-        armor.damageReductionPercent = 0.5f;
+        armor.damageReductionPercent = -0.2f;
         var crit = Skill<CritStrike>(1, 3, false, damage);
         crit.critChance = 0.2f;
         crit.critDamagePercentPerPoint = 0.25f;

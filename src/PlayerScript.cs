@@ -584,6 +584,7 @@ public class PlayerScript : Unit {
         }
         soundEffectSource = Camera.main.GetComponent<AudioSource>();
         cameraScript = FindObjectOfType<CameraFollow>();
+        mouseDetector = FindObjectOfType<MouseDetector>();
 
         dangerMeter = 0;
         dangerLevel = 0;
@@ -807,7 +808,7 @@ public class PlayerScript : Unit {
         EnableTrailRenderer(false);
         weaponColliderOn = false;
         soundEffectSource.PlayOneShot(soundEffects.playerHit);
-        transform.LookAt(new Vector3(pos.x, 0, pos.z));
+        transform.LookAt(new Vector3(pos.x, transform.position.y, pos.z));
         animator.SetTrigger("Hit");
         StartCoroutine(HitCoroutine());
     }
@@ -909,7 +910,7 @@ public class PlayerScript : Unit {
         inputAllowed = true;
         EnableTrailRenderer(false);
         weaponColliderOn = false;
-        transform.LookAt(new Vector3(pos.x, 0, pos.z));
+        transform.LookAt(new Vector3(pos.x, transform.position.y, pos.z));
         StartCoroutine(HitCoroutine());
     }
 

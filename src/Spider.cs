@@ -30,7 +30,7 @@ public class Spider : Unit
 				return;
 			}
 
-			// A unit entering twice gets two buffs; each exit removes only one of them.
+			// A unit entering twice gets two buffs; each exit removes only one of this web's buffs on it.
 			SpiderWebBuff buff = collider.gameObject.AddComponent<SpiderWebBuff>();
 			buff.speedPercentReduced = this.webSlowPercent;
 			buffs.Add(buff);
@@ -49,7 +49,7 @@ public class Spider : Unit
 			{
 				return;
 			}
-			SpiderWebBuff buff = collider.GetComponent<SpiderWebBuff>();
+			SpiderWebBuff buff = buffs.Find(b => b != null && b.gameObject == collider.gameObject);
 			if (buff == null)
 			{
 				return;

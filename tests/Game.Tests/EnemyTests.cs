@@ -12,14 +12,6 @@ public class EnemyTests : GameTest
         return u;
     }
 
-    /// <summary>A generated dungeon with its units taken out, the player in the starting room.</summary>
-    PlayerScript EmptyDungeon()
-    {
-        LoadDungeon();
-        foreach (var u in FindAll<Unit>()) if (!(u is PlayerScript)) Object.DestroyImmediate(u.gameObject);
-        return Player;
-    }
-
     [Fact]
     public void UnitsSpotInSightHideFarAwayStunFreezeAndDie()
     {
@@ -107,13 +99,25 @@ public class EnemyTests : GameTest
 
         var skeleton = Spawn<Skeleton>(new Vector3(-3, 0, 0));
         skeleton.stunTimer = 100;
-        var web = (GameObject)Object.Instantiate(spider.web, new Vector3(-3, 0.01f, 0), Quaternion.identity);
-        web.SetActive(true);
+        GameObject Web()
+        {
+            var w = (GameObject)Object.Instantiate(spider.web, new Vector3(-3, 0.01f, 0), Quaternion.identity);
+            w.SetActive(true);
+            return w;
+        }
+        Web();
+        var web = Web();
         Run("frames 2");
-        Assert.Equal(0.75f, skeleton.speed, 3);
-        Object.Destroy(web);
+        Assert.Equal(0.375f, skeleton.speed, 3);
+        // Leaving both stacked webs in one frame undoes both slows.
+        skeleton.transform.position = new Vector3(-3, 0, -2);
         Run("frames 2");
         Assert.Equal(1.5f, skeleton.speed, 3);
+        skeleton.transform.position = new Vector3(-3, 0, 0);
+        Run("frames 2");
+        Object.Destroy(web);
+        Run("frames 2");
+        Assert.Equal(0.75f, skeleton.speed, 3);
     }
 
     [Fact]
@@ -141,6 +145,14 @@ public class EnemyTests : GameTest
         Run("wait 3");
         Assert.True(p.health < 100);
         Assert.True(p.health % 10 == 0);
+        // A hit during its swing neither stuns it nor cuts the swing.
+        var anim = iceMan.model.GetComponent<Animator>();
+        for (int i = 0; i < 100 && !anim.GetCurrentAnimatorStateInfo(0).IsName("Attack"); i++) Run("frames 1");
+        p.HitUnit(iceMan);
+        iceMan.GetHit(p);
+        int health = p.health;
+        Run("wait 2");
+        Assert.True(p.health < health);
         iceMan.TakeDamage(1000);
         Run("wait 0.55");
         var small = FindAll<IceManSmall>();

@@ -51,5 +51,13 @@ public abstract class GameTest
         Assert.True(Find<DungeonGen>().levelLoaded);
     }
 
+    /// <summary>A generated dungeon with its units taken out, the player in the starting room.</summary>
+    protected PlayerScript EmptyDungeon()
+    {
+        LoadDungeon();
+        foreach (var u in FindAll<Unit>()) if (!(u is PlayerScript)) Object.DestroyImmediate(u.gameObject);
+        return Player;
+    }
+
     protected void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("ERROR"));
 }

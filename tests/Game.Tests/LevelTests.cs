@@ -101,9 +101,9 @@ public class LevelTests : GameTest
         var door = Find<TrapDoor>();
         foreach (var u in FindAll<Unit>())
             if (!(u is PlayerScript) && Vector3.Distance(u.transform.position, door.transform.position) < 8) u.TakeDamage(10000);
-        p.transform.position = door.transform.position + new Vector3(0.5f, 0, 0.5f);
-        Run("wait 1.2");
+        Run("aim 11.5 20", "hold D", "wait 2.5", "release D", "hold W", "wait 3.5", "release W");
         Assert.True(door.hinge.transform.eulerAngles.x > 260);
+        var firstLetters = FindAll<UILabel>();
         Run("tap E", "frames 1");
         Assert.False(p.inputAllowed);
         Assert.True(p.transform.position.y < -1.5f);
@@ -116,6 +116,12 @@ public class LevelTests : GameTest
 
         for (int i = 0; i < 40 && !Find<DungeonGen>().levelLoaded; i++) Game.Wait(0.5f);
         Assert.Equal("Level 2", Find<NewStageScreen>().text);
+        var at = p.transform.position;
+        Run("hold D", "wait 0.5", "release D");
+        Assert.Equal(at.x + 1.5f, p.transform.position.x, 1);
+        var letters = FindAll<UILabel>().Except(firstLetters).Where(l => l.name == "StageText(Clone)");
+        Assert.Equal("Level2", string.Concat(letters.OrderBy(l => l.transform.localPosition.x).Select(l => l.text)));
+        NoErrors();
         Find<LevelManager>().NextLevel();
         Assert.Equal(3, Find<LevelManager>().stageSceneNumber);
         p.Restart();

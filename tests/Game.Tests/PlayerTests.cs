@@ -131,17 +131,20 @@ public class PlayerTests : GameTest
         Run("tap Mouse0", "wait 1");
         Assert.Equal(skeleton.maxHealth - 12, skeleton.health);
 
-        skeleton.TakeDamage(1000);
-        var knight = (GoodKnight)Spawn(3, new Vector3(0, 0, 3));
-        Run("tap Mouse0", "wait 1");
+        p = EmptyDungeon();
+        p.PickUpWeapon((GameObject)Object.Instantiate(Prefabs.weapons.First(w => w.name == "Bow")));
+        var knight = (GoodKnight)Spawn(3, new Vector3(4.2f, 0.1f, 5));
+        Run("aim 4 20", "tap Mouse0", "wait 1");
         Assert.Equal(knight.maxHealth, knight.health);
+        Assert.True(knight.transform.position.z > 5.5f);
+        NoErrors();
     }
 
     [Fact]
     public void EnemyHitsGoThroughShieldArmorReflectAndKnockBack()
     {
-        var p = Ready();
-        var skeleton = Spawn(0, new Vector3(0, 0, 0.7f), act: true);
+        var p = EmptyDungeon();
+        var skeleton = Spawn(0, new Vector3(4, 0.5f, 3.7f), act: true);
         p.skillStats.shieldAmount = 3;
         p.skillStats.shieldGameObject.SetActive(true);
         Run("frames 2");
@@ -150,19 +153,36 @@ public class PlayerTests : GameTest
         Assert.False(p.skillStats.shieldGameObject.activeSelf);
         Assert.Equal(196, p.hudObjects.healthBarSprite.width);
         Assert.True(p.hit);
-        Assert.True(p.transform.position.z < -0.05f);
+        Assert.True(p.transform.position.z < 2.95f);
         Run("wait 0.6");
         Assert.False(p.hit);
 
+        var armor = "click " + Find<ArmorUp>().name;
+        p.hudObjects.skillPoints = 3;
+        Run(armor);
         p.skillStats.damageReductionChance = 1;
-        p.skillStats.damageReductionPercent = 0.5f;
         p.skillStats.damageReturnedPercent = 1;
         p.skillStats.reflectFreezePercent = 1;
-        skeleton.transform.position = p.transform.position + Vector3.forward * 0.7f;
+        skeleton.transform.position = p.transform.position + new Vector3(0, 0.4f, 0.7f);
         Run("wait 0.5");
-        Assert.Equal(96, p.health);
-        Assert.Equal(skeleton.maxHealth - 2, skeleton.health);
+        Assert.Equal(94, p.health);
+        Assert.Equal(skeleton.maxHealth - 4, skeleton.health);
         Assert.True(skeleton.frozen && skeleton.iceBlock.activeSelf);
+
+        // Three points reduce more than one; the player stays at its height however often it is hit.
+        Run(armor, armor);
+        p.skillStats.damageReductionChance = 1;
+        p.skillStats.reflectFreezePercent = 0;
+        var hits = new System.Collections.Generic.List<int>();
+        for (int i = 0; i < 300; i++)
+        {
+            int before = p.health;
+            Run("frames 1");
+            if (p.health != before) hits.Add(before - p.health);
+        }
+        Assert.True(hits.Count >= 3);
+        Assert.All(hits, d => Assert.Equal(2, d));
+        Assert.Equal(0.1f, p.transform.position.y, 3);
     }
 
     [Fact]

@@ -74,7 +74,7 @@ public class ProgressionTests : GameTest
         Two(Skill<HealthUp>()); Assert.Equal(20, p.bonusMaxHealth); Assert.Equal(120, p.health);
         Two(Skill<SpeedUp>()); Assert.Equal(0.6f, p.bonusSpeed, 3);
         Two(Skill<MagicUp>()); Assert.Equal(1.2f, s.bonusMagicPercent, 3);
-        Max(Skill<ArmorUp>()); Assert.Equal(0.2f, s.damageReductionChance, 3); Assert.Equal(1.5f, s.damageReductionPercent, 3);
+        Max(Skill<ArmorUp>()); Assert.Equal(0.2f, s.damageReductionChance, 3); Assert.Equal(0.4f, s.damageReductionPercent, 3);
         Max(Skill<CritStrike>()); Assert.Equal(0.2f, p.critStrikePercent, 3); Assert.Equal(1.75f, p.critDamagePercent, 3);
         Two(Skill<CritDmgPercentUp>()); Assert.Equal(2.25f, p.critDamagePercent, 3);
         Two(Skill<LowHPDamageUP>()); Assert.Equal(1.4f, s.halfHealthBonusDamage, 3);
@@ -100,7 +100,7 @@ public class ProgressionTests : GameTest
         Assert.Equal(0, p.bonusMaxHealth);
         Assert.Equal(0, p.bonusSpeed, 3);
         Assert.Equal(1, s.bonusMagicPercent, 3);
-        Assert.Equal(0, s.damageReductionPercent, 3);
+        Assert.Equal(1, s.damageReductionPercent, 3);
         Assert.Equal(0, p.critStrikePercent, 3);
         Assert.Equal(1, s.halfHealthBonusDamage, 3);
         Assert.Equal(0, s.regenShieldAmount);
