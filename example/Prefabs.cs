@@ -75,7 +75,7 @@ public static class Prefabs
 
         var stageText = Asset("StageText");
         Add<UILabel>(stageText);
-        Add<TweenPosition>(stageText, t => { t.duration = 0.2f; t.enabled = false; });
+        Add<TweenPosition>(stageText, t => t.duration = 0.2f);
         R("StageText", stageText);
 
         var burning = WithParticles("BurningHandsPart");

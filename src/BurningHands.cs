@@ -140,8 +140,9 @@ public class BurningHands : SpellScript {
 		//After a bit we destory the particle
 		yield return new WaitForSeconds (1);
 		// DestroyImmediate also removes the trigger, so no more enter or exit events reach the
-		// list.
+		// list, and units still inside are cleared from it.
 		DestroyImmediate (flames);
+		unitsInFlames.Clear();
 		
 		//resets the casting flag
 		castNotAllowed = false;

@@ -73,9 +73,6 @@ public class GoodKnight : Unit
                 {
                     Freeze(2);
                 }
-                // Together with the call after the if, base.HitUnit runs twice for an unblocked
-                // player hit.
-                base.HitUnit(u);
                 player.HitPlayer(transform.position);
             }
         }

@@ -15,9 +15,8 @@ public class HealthParticles : MonoBehaviour
 
     public virtual void Start()
     {
-        // Integer division happens before rounding, so 100 health over 30 particles gives 3 per
-        // particle and the remainder is lost.
-        healthPerParticle = Mathf.RoundToInt(totalHealth / GetComponent<ParticleSystem>().maxParticles);
+        // Rounds the share, so 100 health over 30 particles gives 3 per particle.
+        healthPerParticle = Mathf.RoundToInt(totalHealth / (float)GetComponent<ParticleSystem>().maxParticles);
     }
 
     public virtual void Update()

@@ -48,8 +48,9 @@ public class LevelManager : MonoBehaviour {
         bonusChallengePointsPerRoom += bonusChallengPointsPerLevel;
         levelsBeat++;
 
-        // Once the count of beaten levels reaches levelsPerStage, the stage scene moves on by one.
-        if (levelsBeat >= levelsPerStage)
+        // Each time the count of beaten levels reaches a multiple of levelsPerStage, the stage
+        // scene moves on by one.
+        if (levelsBeat % levelsPerStage == 0)
         {
             stageSceneNumber++;
         }

@@ -36,15 +36,15 @@ public class NewStageScreen : MonoBehaviour
             g.transform.localPosition = new Vector3(startX + i * letterSize, Screen.height / 4, 0);
             g.GetComponent<UILabel>().text = letter[i].ToString();
 
-            // Each letter waits for its own tween to finish before the next appears.
-            yield return new WaitForSeconds(g.GetComponent<UITweener>().duration);
-
             letterGameObject.Add(g);
 
             TweenPosition tweenPos = g.GetComponent<TweenPosition>();
             // Slides in from 300 units to the left of the letter's final spot.
             tweenPos.from = new Vector3(startX + i * letterSize, Screen.height / 4, 0) - Vector3.right * 300;
             tweenPos.to = new Vector3(startX + i * letterSize, Screen.height / 4, 0);
+
+            // Each letter waits for its own tween to finish before the next appears.
+            yield return new WaitForSeconds(g.GetComponent<UITweener>().duration);
 
         }
 

@@ -221,6 +221,7 @@ public class PlayerScript : Unit {
                         if (g.IsBlocking())
                         {
                             g.Block();
+                            DestroyImmediate(this);
                             return;
                         }
                     }
@@ -267,6 +268,7 @@ public class PlayerScript : Unit {
                         if (g.IsBlocking())
                         {
                             g.Block();
+                            DestroyImmediate(gameObject);
                             return;
                         }
                     }
@@ -603,6 +605,12 @@ public class PlayerScript : Unit {
 
     public override void Update ()
     {
+        // The menu stops time, so Escape is read here to close it again.
+        if (hudObjects.menuUp && Input.GetKeyDown(KeyCode.Escape))
+        {
+            MenuButton();
+            return;
+        }
         SkillPointsUpdate();
 		// Skill points are refreshed even while paused or stunned. Everything below is skipped
 		// during a hit, after death, in first person, or while time is stopped.
@@ -1735,13 +1743,13 @@ public class PlayerScript : Unit {
         float angleDist = 0;
         // With a single missile there is no spread, and it flies straight ahead.
         if(skillStats.magicMissileAmount>1)
-        {angleDist = (skillStats.magicMissileAngle / (skillStats.magicMissileAmount - 1));}
+        {angleDist = (skillStats.magicMissileAngle / (skillStats.magicMissileAmount - 1f));}
         for(int i = 0; i < skillStats.magicMissileAmount; i++)
         {
             GameObject g = Instantiate(skillStats.multiCastBolt);
             g.transform.position = transform.position+Vector3.up*0.5f;
             g.transform.rotation = transform.rotation;
-            g.transform.Rotate(new Vector3(0, (-skillStats.magicMissileAngle/2)+(i*angleDist), 0));
+            g.transform.Rotate(new Vector3(0, (-skillStats.magicMissileAngle/2f)+(i*angleDist), 0));
             g.GetComponent<MultiCastBolt>().damage = skillStats.magicMissileDamage;
             g.SetActive(true);
         }
@@ -1834,7 +1842,7 @@ public class PlayerScript : Unit {
         }
         else
         {
-            dangerMeter = dangerMeterTimer;
+            dangerMeter = dangerMeterTime;
         }
     }
 

@@ -107,7 +107,7 @@ public class PointToLocation : MonoBehaviour
             // The same clamp and proportional scaling for the left and right edges.
             pos = new Vector3(x, pos.y * (x / pos.x));
 
-            float y2 = y;
+            float y2 = pos.y;
 
             float x2 = x;
 

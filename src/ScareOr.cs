@@ -178,5 +178,6 @@ public class ScareOr : Unit
 
 		animator.SetBool("Moving", false);
 		charging = false;
+		Destroy(target);
 	}
 }

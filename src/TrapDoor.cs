@@ -21,9 +21,10 @@ public class TrapDoor : MonoBehaviour {
 	void Update () {
 		// Once open, the door never closes again; only entering is checked.
 		if (open){
-			// GetKey is held, not pressed, so StartNextLevel can be started on more than one frame
+			// GetKey is held, not pressed; the flag is cleared so StartNextLevel starts only once
 			// while the key is down.
 			if (enterDoorAllowed && Input.GetKey(KeyCode.E)){
+				enterDoorAllowed = false;
 				//We check if there is a tutorial playing
 				if (FindObjectOfType<TutorialScript>() != null){
 					//Tell the tutorial we are entering the next room

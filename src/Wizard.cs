@@ -30,7 +30,8 @@ public class Wizard : Unit
 			if (hitGameObject.GetComponent<PlayerScript>() != null)
 			{
 				PlayerScript player = hitGameObject.GetComponent<PlayerScript>();
-				if (!player.hit)
+				// A missile whose caster is gone does no harm and is only removed.
+				if (!player.hit && caster != null)
 				{
 					if (player.shieldBlock)
 					{

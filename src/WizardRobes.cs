@@ -57,6 +57,12 @@ public class WizardRobes : ArmorAbilityScript
         this.explode = (AudioClip)Resources.Load("ArmorAbility/MagicBallExplode");
     }
 
+    // The holder and its orbs go with the copy that made them.
+    public void OnDestroy()
+    {
+        Destroy(this.wizardBallHolder);
+    }
+
     // Update is called once per frame
     public void Update()
     {

@@ -16,9 +16,8 @@ public class XPParticles : MonoBehaviour
 	// Use this for initialization
 	public virtual void Start ()
 	{
-		// Integer division truncates before rounding: 25 XP over 10 particles gives 2 each, so 5
-		// XP is never granted.
-		XPPerParticle = Mathf.RoundToInt(totalXP/GetComponent<ParticleSystem>().maxParticles);
+		// Rounds the share: 18 XP over 10 particles gives 2 each.
+		XPPerParticle = Mathf.RoundToInt(totalXP/(float)GetComponent<ParticleSystem>().maxParticles);
 	}
 	
 	// Update is called once per frame

@@ -133,6 +133,14 @@ public class EnemyTests : GameTest
         Assert.Equal(new[] { 158f, 180f, 202f }, angles.Select(a => Mathf.Round(a)));
         Run("wait 1.6");
         Assert.Equal(95, p.health);
+        // Missiles of a wizard that is dead and gone are removed when they reach the player.
+        Run("wait 1.5");
+        p.transform.position = new Vector3(0, 0, -8);
+        wizard.TakeDamage(1000);
+        Run("wait 5");
+        Assert.Equal(95, p.health);
+        Assert.Equal(2, FindAll<Wizard.MagicMissileScript>().Length);
+        NoErrors();
     }
 
     [Fact]

@@ -103,6 +103,14 @@ public class ItemTests : GameTest
         Assert.Equal(0, p.keys);
         Assert.Equal(50, p.XP);
         Assert.Equal(80, p.health);
+        // 18 over 10 particles rounds to 2 a particle.
+        var small = Place(Prefabs.chests[1], p.transform.position + Vector3.back).GetComponent<BubbleChest>();
+        small.XP = small.health = 18;
+        p.health = 50;
+        p.AddKeys(1);
+        Run("wait 1.1", "tap E", "wait 2");
+        Assert.Equal(70, p.XP);
+        Assert.Equal(70, p.health);
     }
 
     [Fact]

@@ -110,6 +110,9 @@ public class LevelTests : GameTest
         Run("wait 1");
         Assert.Equal(2, Application.loadedLevel);
         Assert.Equal(1, Find<LevelManager>().levelsBeat);
+        Run("frames 2");
+        var sliding = FindAll<UILabel>().Except(firstLetters).Single(l => l.name == "StageText(Clone)").transform;
+        Assert.True(sliding.localPosition.x < sliding.GetComponent<TweenPosition>().to.x);
         Run("wait 0.5");
         Assert.Single(FindAll<LevelManager>());
         Assert.Same(p, Player);
@@ -122,6 +125,8 @@ public class LevelTests : GameTest
         var letters = FindAll<UILabel>().Except(firstLetters).Where(l => l.name == "StageText(Clone)");
         Assert.Equal("Level2", string.Concat(letters.OrderBy(l => l.transform.localPosition.x).Select(l => l.text)));
         NoErrors();
+        Find<LevelManager>().NextLevel();
+        Assert.Equal(3, Find<LevelManager>().stageSceneNumber);
         Find<LevelManager>().NextLevel();
         Assert.Equal(3, Find<LevelManager>().stageSceneNumber);
         p.Restart();

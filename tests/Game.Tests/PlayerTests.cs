@@ -134,7 +134,10 @@ public class PlayerTests : GameTest
         p = EmptyDungeon();
         p.PickUpWeapon((GameObject)Object.Instantiate(Prefabs.weapons.First(w => w.name == "Bow")));
         var knight = (GoodKnight)Spawn(3, new Vector3(4.2f, 0.1f, 5));
-        Run("aim 4 20", "tap Mouse0", "wait 1");
+        Run("aim 4 20", "tap Mouse0");
+        for (int i = 0; i < 120 && knight.transform.position.z < 5.01f; i++) Run("frames 1");
+        Assert.Empty(FindAll<PlayerScript.ArrowScript>());
+        Run("wait 1");
         Assert.Equal(knight.maxHealth, knight.health);
         Assert.True(knight.transform.position.z > 5.5f);
         NoErrors();
@@ -226,7 +229,7 @@ public class PlayerTests : GameTest
         Run("tap Escape");
         Assert.True(h.menu.activeSelf && h.menuUp);
         Assert.Equal(0, Time.timeScale);
-        Run("tap Escape");
+        Run("tap Escape", "click MenuButton");
         Assert.True(h.menuUp);
         Run("click MenuButton");
         Assert.False(h.menu.activeSelf);

@@ -150,5 +150,6 @@ public class ProgressionTests : GameTest
         Assert.Equal(8, FindAll<GoodKnight>().Count(k => k.attackSpeed == 0.9f));
         Run("wait 2");
         Assert.Equal(20, FindAll<GoodKnight>().Length);
+        Assert.Equal(p.hudObjects.dangerMeterHeight, p.hudObjects.dangerMeterSprite.height);
     }
 }

@@ -35,6 +35,11 @@ public class SpellTests : GameTest
         Assert.InRange(p.hudObjects.magicBarSprite.width, -1, 1);
         Run("release Mouse1", "wait 1.1");
         Assert.Null(p.playerBones.rightHand.GetComponentInChildren<BurningHands.BurningHandsColliderScript>());
+        // A unit left in the flames when they went out is not burnt by the next cast.
+        skeleton.transform.position = new Vector3(0, 0, -6);
+        Run("wait 10", "hold Mouse1", "frames 2", "release Mouse1");
+        Assert.True(p.casting);
+        Assert.Equal(100, skeleton.health);
     }
 
     [Fact]

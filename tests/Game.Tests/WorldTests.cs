@@ -41,6 +41,12 @@ public class WorldTests : GameTest
         var at = door.pointer.transform.localPosition;
         Assert.InRange(Mathf.Abs(at.x), 0, Screen.width * 0.4f + 0.01f);
         Assert.InRange(Mathf.Abs(at.y), 0, Screen.height * 0.4f + 0.01f);
+        // Past both a side and the top edge, the arrow still points the way it is placed.
+        p.transform.position = door.transform.position + new Vector3(-30, 0.1f, -20);
+        Run("frames 3");
+        at = door.pointer.transform.localPosition;
+        Assert.Equal(Screen.width * 0.4f, at.x, 1);
+        Assert.Equal(Mathf.Atan2(at.y, at.x) * Mathf.Rad2Deg + 90, door.pointer.transform.localEulerAngles.z, 1);
         p.transform.position = door.transform.position + new Vector3(3, 0.1f, 0);
         Run("frames 2");
         Assert.False(door.pointer.activeSelf);
